@@ -68,11 +68,11 @@ namespace Q2E
                             // This string sits between the per-column names and the sample frames;
                             // it is read only to move past it.
                             string data_type_temp = binaryReader.ReadString();
-                            // Loop only while more than one full frame of column * sub_column
-                            // doubles (8 bytes each) remains, so a truncated trailing frame is
-                            // never read. Example: 3 columns of 5 sub-columns make a 120-byte
-                            // frame.
-                            while (binaryReader.BaseStream.Position + (column * sub_column * 8) < binaryReader.BaseStream.Length)
+                            // Loop while at least one full frame of column * sub_column
+                            // doubles (8 bytes each) remains, so every full frame is read and a
+                            // truncated trailing frame is not. Example: 3 columns of 5
+                            // sub-columns make a 120-byte frame.
+                            while (binaryReader.BaseStream.Position + (column * sub_column * 8) <= binaryReader.BaseStream.Length)
                             {
                                 for (int j = 0; j < column; j++)
                                 {
