@@ -149,11 +149,7 @@ namespace Q2E.Tests
         [Fact]
         public void Open_file_on_a_file_that_is_not_a_recording_shows_import_then_error_box()
         {
-            string path = Path.GetTempFileName();
-            using (var writer = new BinaryWriter(File.Create(path)))
-            {
-                writer.Write("NOT_A_RECORDING");
-            }
+            string path = Record("NOT_A_RECORDING", "RAW", ("A", new[] { identity }));
             using (var form = new Form1())
             {
                 var seen = ClickOpenFile(form, path);
