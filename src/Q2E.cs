@@ -20,6 +20,7 @@ namespace Q2E
         public List<ASCII_DATA> Import_bin_data(string path)
         {
             List<ASCII_DATA> import_datas = new List<ASCII_DATA>();
+            BinaryReader binaryReader = null;
             try
             {
                 string data_type = "";
@@ -27,9 +28,8 @@ namespace Q2E
                 int sub_column = 0;
                 if (File.Exists(path))
                 {
-                    // The reader is closed only on the paths below; if a read throws, the catch
-                    // returns without closing it.
-                    BinaryReader binaryReader = new BinaryReader(File.Open(path, FileMode.Open));
+                    // The reader is closed on the paths below, or by the catch if a read throws.
+                    binaryReader = new BinaryReader(File.Open(path, FileMode.Open));
                     string header = binaryReader.ReadString();
                     if (header.Equals("APEX_HEADER"))
                     {
@@ -104,6 +104,7 @@ namespace Q2E
             }
             catch (Exception e)
             {
+                binaryReader?.Close();
                 MessageBox.Show(e.Message, "ERROR", MessageBoxButton.OK, MessageBoxImage.Hand);
                 return import_datas;
             }
