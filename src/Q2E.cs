@@ -58,10 +58,10 @@ namespace Q2E
                             {
                                 var import_raw = new ASCII_DATA();
                                 import_raw.name = binaryReader.ReadString();
-                                import_raw.parameters_value = new List<PATAMETERS_DATA>();
+                                import_raw.parameters_value = new List<PARAMETERS_DATA>();
                                 for (int j = 0; j < sub_column; j++)
                                 {
-                                    import_raw.parameters_value.Add(new PATAMETERS_DATA { name = binaryReader.ReadString(), value = new List<double>() });
+                                    import_raw.parameters_value.Add(new PARAMETERS_DATA { name = binaryReader.ReadString(), value = new List<double>() });
                                 }
                                 import_datas.Add(import_raw);
                             }
@@ -255,10 +255,10 @@ namespace Q2E
         public string name { get; set; }
         public int para_counter { get; set; }
         public List<double> time { get; set; }
-        public List<PATAMETERS_DATA> parameters_value { get; set; }
+        public List<PARAMETERS_DATA> parameters_value { get; set; }
         public List<KeyValuePair<string, double>> marks { get; set; }
     }
-    public class PATAMETERS_DATA
+    public class PARAMETERS_DATA
     {
         public string name { get; set; }
         public List<double> value { get; set; }
