@@ -43,12 +43,12 @@ namespace Q2E
                         temp = binaryReader.ReadString();
                         if (temp.Equals("COL"))
                         {
-                            column = (int)binaryReader.ReadByte();
+                            column = binaryReader.ReadByte();
                         }
                         temp = binaryReader.ReadString();
                         if (temp.Equals("SUB"))
                         {
-                            sub_column = (int)binaryReader.ReadByte();
+                            sub_column = binaryReader.ReadByte();
                         }
                         // Any other type returns the columns unread, as an empty list; the caller
                         // then writes a CSV with no data rows.
@@ -67,7 +67,7 @@ namespace Q2E
                             }
                             // This string sits between the per-column names and the sample frames;
                             // it is read only to move past it.
-                            string data_type_temp = binaryReader.ReadString();
+                            binaryReader.ReadString();
                             // Loop while at least one full frame of column * sub_column
                             // doubles (8 bytes each) remains, so every full frame is read and a
                             // truncated trailing frame is not. Example: 3 columns of 5
@@ -199,7 +199,6 @@ namespace Q2E
                     {
                         // Parameter 0 is taken as time and parameters 1 to 4 as the quaternion
                         // components, so each column must have at least five sub-columns.
-                        var time = data[i].parameters_value[0].value;
                         var q0 = data[i].parameters_value[1].value;
                         var q1 = data[i].parameters_value[2].value;
                         var q2 = data[i].parameters_value[3].value;
@@ -217,7 +216,7 @@ namespace Q2E
                             // Each name is followed by two empty cells so it sits above its own
                             // roll, pitch and yaw columns.
                             nameRow += $"{eulers[i].name},,,";
-                            axis += $"roll,pitch,yaw,";
+                            axis += "roll,pitch,yaw,";
                         }
                         file.WriteLine(nameRow);
                         file.WriteLine(axis);
@@ -234,7 +233,7 @@ namespace Q2E
                             file.WriteLine(nameRow);
                         }
                     }
-                    log_list.Items.Add($"Compeleted...");
+                    log_list.Items.Add("Compeleted...");
                 }
             }
             catch(Exception err)
