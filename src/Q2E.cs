@@ -35,18 +35,18 @@ namespace Q2E
                     {
                         // Each header tag is read whether or not it matches; an unmatched tag
                         // leaves its value at its default.
-                        string temp = binaryReader.ReadString();
-                        if (temp.Equals("TYPE"))
+                        string tag = binaryReader.ReadString();
+                        if (tag.Equals("TYPE"))
                         {
                             data_type = binaryReader.ReadString();
                         }
-                        temp = binaryReader.ReadString();
-                        if (temp.Equals("COL"))
+                        tag = binaryReader.ReadString();
+                        if (tag.Equals("COL"))
                         {
                             column = binaryReader.ReadByte();
                         }
-                        temp = binaryReader.ReadString();
-                        if (temp.Equals("SUB"))
+                        tag = binaryReader.ReadString();
+                        if (tag.Equals("SUB"))
                         {
                             sub_column = binaryReader.ReadByte();
                         }
@@ -56,14 +56,14 @@ namespace Q2E
                         {
                             for (int i = 0; i < column; i++)
                             {
-                                var import_raw = new ASCII_DATA();
-                                import_raw.name = binaryReader.ReadString();
-                                import_raw.parameters_value = new List<PARAMETERS_DATA>();
+                                var import_data = new ASCII_DATA();
+                                import_data.name = binaryReader.ReadString();
+                                import_data.parameters_value = new List<PARAMETERS_DATA>();
                                 for (int j = 0; j < sub_column; j++)
                                 {
-                                    import_raw.parameters_value.Add(new PARAMETERS_DATA { name = binaryReader.ReadString(), value = new List<double>() });
+                                    import_data.parameters_value.Add(new PARAMETERS_DATA { name = binaryReader.ReadString(), value = new List<double>() });
                                 }
-                                import_datas.Add(import_raw);
+                                import_datas.Add(import_data);
                             }
                             // This string sits between the per-column names and the sample frames;
                             // it is read only to move past it.
@@ -209,28 +209,28 @@ namespace Q2E
                     // overwriting any earlier result.
                     using (StreamWriter file = new StreamWriter($"{openFileDialog1.FileName}.csv"))
                     {
-                        string nameRow = "";
+                        string row = "";
                         string axis = "";
                         for (int i = 0; i < eulers.Count; i++)
                         {
                             // Each name is followed by two empty cells so it sits above its own
                             // roll, pitch and yaw columns.
-                            nameRow += $"{eulers[i].name},,,";
+                            row += $"{eulers[i].name},,,";
                             axis += "roll,pitch,yaw,";
                         }
-                        file.WriteLine(nameRow);
+                        file.WriteLine(row);
                         file.WriteLine(axis);
                         // Row count comes from the first column, so every column is expected to
                         // hold as many samples as it does. An empty import makes eulers[0] throw,
                         // and the catch shows that message.
                         for (int i = 0; i < eulers[0].data.Count; i++)
                         {
-                            nameRow = "";
+                            row = "";
                             for (int j = 0; j < eulers.Count; j++)
                             {
-                                nameRow += $"{eulers[j].data[i][0]},{eulers[j].data[i][1]},{eulers[j].data[i][2]},";
+                                row += $"{eulers[j].data[i][0]},{eulers[j].data[i][1]},{eulers[j].data[i][2]},";
                             }
-                            file.WriteLine(nameRow);
+                            file.WriteLine(row);
                         }
                     }
                     log_list.Items.Add("Compeleted...");
